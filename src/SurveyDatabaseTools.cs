@@ -13,5 +13,17 @@ namespace RenleNix
         public SurveyDatabaseTools()
         {
         }
+
+        // asks for the folder of the survey database; "" when it is not answered
+        public static string GetSurveyDatabasePath()
+        {
+            Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
+            PromptResult result = ed.GetString("\nSurvey database folder: ");
+            if (result.Status != PromptStatus.OK)
+            {
+                return "";
+            }
+            return result.StringResult;
+        }
     }
 }

@@ -109,7 +109,7 @@ namespace RenleNix
                 return null;
             }
 
-            string connectionString = "Data Source=" + databasePath + "\\Survey.sqlite";
+            string connectionString = "Data Source=" + Path.Combine(databasePath, "Survey.sqlite");
 
             try
             {
