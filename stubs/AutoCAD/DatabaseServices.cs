@@ -180,13 +180,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public TypedValue(int typeCode, object value)
         {
-            TypeCode = typeCode;
-            Value = value;
         }
-
-        public int TypeCode { get; }
-
-        public object Value { get; }
     }
 
     public enum DxfCode
