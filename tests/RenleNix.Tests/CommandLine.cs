@@ -10,7 +10,7 @@ namespace RenleNix.Tests
 {
     static class CommandLine
     {
-        // opens a new drawing, runs the command with the given answers to its prompts, and returns what it wrote
+        // runs the command with the given answers to its prompts, and returns what it wrote
         public static string Run(Action command, params string[] answers)
         {
             TextReader input = Console.In;
