@@ -215,7 +215,7 @@ namespace RenleNix
                     {
                         case Arc arc:
                             Point3d arcStartPoint = arc.StartPoint;
-                            Point3d arcMidPoint = arc.Center + new Vector3d(arc.Radius, 0, 0).RotateBy((arc.EndAngle + arc.StartAngle) / 2, Vector3d.ZAxis);
+                            Point3d arcMidPoint = arc.Center + new Vector3d(arc.Radius, 0, 0).RotateBy((arc.EndAngle + arc.StartAngle) / 2 + (arc.EndAngle < arc.StartAngle ? Math.PI : 0), Vector3d.ZAxis);
                             Point3d arcEndPoint = arc.EndPoint;
 
                             parcelSite.ParcelSegments.AddCurve2(arcStartPoint.X, arcStartPoint.Y, arcMidPoint.X, arcMidPoint.Y, arcEndPoint.X, arcEndPoint.Y);

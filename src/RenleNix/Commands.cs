@@ -79,11 +79,11 @@ namespace RenleNix
                         // points without a name are keyed by their number
                         if (!string.IsNullOrEmpty(point.PointName))
                         {
-                            PointNames.Add(point.PointName.ToUpper(), pointID);
+                            PointNames[point.PointName.ToUpper()] = pointID;
                         }
                         else
                         {
-                            PointNames.Add(point.PointNumber.ToString(), pointID);
+                            PointNames[point.PointNumber.ToString()] = pointID;
                         }
                         PointCount++;
                     }

@@ -68,7 +68,7 @@ namespace RenleNix
                                 PropertyDefinition descFoot = new PropertyDefinition();
                                 descFoot.SetToStandard(Db);
                                 descFoot.SubSetDatabaseDefaults(Db);
-                                descFoot.Name = propertySetName;
+                                descFoot.Name = propertyName;
                                 descFoot.DataType = Autodesk.Aec.PropertyData.DataType.Text;
                                 defFoot.Definitions.Add(descFoot);
                                 if (!string.IsNullOrWhiteSpace(propertySetName))
@@ -81,8 +81,9 @@ namespace RenleNix
                                 oFoot = definitions.GetAt(propertySetName);
                                 PSlist.Add(propertySetName, oFoot);
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                doc.Editor.WriteMessage("\nProperty set \"{0}\" could not be created: {1}", propertySetName, ex.Message);
                             }
                         }
                     }

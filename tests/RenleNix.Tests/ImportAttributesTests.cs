@@ -71,6 +71,35 @@ namespace RenleNix.Tests
             Assert.Empty(Definitions());
         }
 
+        [Fact]
+        public void PointsKeyedAlikeDoNotStopTheImport()
+        {
+            ObjectId upper = AddPoint();
+            ((CogoPoint)upper.GetObject(OpenMode.ForWrite)).PointName = "CP1";
+            string output = Import("CP1,5000,2000,100,MH,Material,Concrete");
+
+            Assert.Contains("Processed 3 points", output);
+            Assert.Equal("Concrete", Value(upper, "Material"));
+        }
+
+        [Fact]
+        public void APropertyNamedApartFromItsSetIsWritten()
+        {
+            PropertySetTools.Reset();
+            CommandLine.Run(() => PropertySetTools.SetProperty(named, "Survey", "Material", "Concrete"));
+
+            Assert.Equal("Concrete", Value(named, "Survey", "Material"));
+        }
+
+        [Fact]
+        public void ASetThatCannotBeCreatedIsReported()
+        {
+            PropertySetTools.Reset();
+            string output = CommandLine.Run(() => PropertySetTools.SetProperty(named, " ", "Material", "Concrete"));
+
+            Assert.Contains("Property set \" \" could not be created", output);
+        }
+
         private ObjectId AddPoint()
         {
             return CivilApplication.ActiveDocument.CogoPoints.Add(new Point3d(0, 0, 0), true);
@@ -93,11 +122,11 @@ namespace RenleNix.Tests
             return CommandLine.Run(new Commands().ImportAttributes, folder);
         }
 
-        private object Value(ObjectId pointId, string name)
+        private object Value(ObjectId pointId, string name, string propertyName = null)
         {
             ObjectId definition = new DictionaryPropertySetDefinitions(drawing.Database).GetAt(name);
             PropertySet set = (PropertySet)PropertyDataServices.GetPropertySet(pointId.GetObject(OpenMode.ForRead), definition).GetObject(OpenMode.ForRead);
-            return set.GetAt(set.PropertyNameToId(name));
+            return set.GetAt(set.PropertyNameToId(propertyName ?? name));
         }
 
         private string[] Definitions()
