@@ -21,12 +21,12 @@ namespace RenleNix
             var Db = doc.Database;
             using (Transaction ST = doc.TransactionManager.StartTransaction())
             {
-                foreach (var PD in new DictionaryPropertySetDefinitions(Db).Records)
+                foreach (var recordId in new DictionaryPropertySetDefinitions(Db).Records)
                 {
-                    var i = ST.GetObject(PD, OpenMode.ForRead) as PropertySetDefinition;
-                    if (i != null)
+                    var propSetDef = ST.GetObject(recordId, OpenMode.ForRead) as PropertySetDefinition;
+                    if (propSetDef != null)
                     {
-                        PSlist.Add(i.Name, i.ObjectId);
+                        PSlist.Add(propSetDef.Name, propSetDef.ObjectId);
                     }
                 }
                 ST.Commit();
@@ -44,11 +44,11 @@ namespace RenleNix
             Database Db = doc.Database;
             using (Transaction ST = doc.TransactionManager.StartTransaction())
             {
-                ObjectId oFoot;
-                oFoot = ObjectId.Null;
+                ObjectId propSetDefId;
+                propSetDefId = ObjectId.Null;
                 if (PSlist.ContainsKey(propertySetName))
                 {
-                    oFoot = PSlist[propertySetName];
+                    propSetDefId = PSlist[propertySetName];
                 }
                 else
                 {
@@ -56,30 +56,30 @@ namespace RenleNix
                         DictionaryPropertySetDefinitions(Db);
                     using (Transaction T = doc.TransactionManager.StartTransaction())
                     {
-                        if (oFoot == ObjectId.Null)
+                        if (propSetDefId == ObjectId.Null)
                         {
                             try
                             {
-                                PropertySetDefinition defFoot = new PropertySetDefinition();
-                                defFoot.SubSetDatabaseDefaults(Db);
+                                PropertySetDefinition propSetDef = new PropertySetDefinition();
+                                propSetDef.SubSetDatabaseDefaults(Db);
                                 StringCollection sc = new StringCollection();
                                 sc.Add("AeccDbCogoPoint");
-                                defFoot.SetAppliesToFilter(sc, false);
-                                PropertyDefinition descFoot = new PropertyDefinition();
-                                descFoot.SetToStandard(Db);
-                                descFoot.SubSetDatabaseDefaults(Db);
-                                descFoot.Name = propertyName;
-                                descFoot.DataType = Autodesk.Aec.PropertyData.DataType.Text;
-                                defFoot.Definitions.Add(descFoot);
+                                propSetDef.SetAppliesToFilter(sc, false);
+                                PropertyDefinition propDef = new PropertyDefinition();
+                                propDef.SetToStandard(Db);
+                                propDef.SubSetDatabaseDefaults(Db);
+                                propDef.Name = propertyName;
+                                propDef.DataType = Autodesk.Aec.PropertyData.DataType.Text;
+                                propSetDef.Definitions.Add(propDef);
                                 if (!string.IsNullOrWhiteSpace(propertySetName))
                                 {
-                                    definitions.AddNewRecord(propertySetName, defFoot);
-                                    T.AddNewlyCreatedDBObject(defFoot, true);
+                                    definitions.AddNewRecord(propertySetName, propSetDef);
+                                    T.AddNewlyCreatedDBObject(propSetDef, true);
                                 }
                                 T.Commit();
 
-                                oFoot = definitions.GetAt(propertySetName);
-                                PSlist.Add(propertySetName, oFoot);
+                                propSetDefId = definitions.GetAt(propertySetName);
+                                PSlist.Add(propertySetName, propSetDefId);
                             }
                             catch (Exception ex)
                             {
@@ -89,37 +89,36 @@ namespace RenleNix
                     }
                 }
 
-                if (oFoot != ObjectId.Null)
+                if (propSetDefId != ObjectId.Null)
                 {
                     var ent = ST.GetObject(oId, OpenMode.ForRead, false, true);
                     //check if it has a prop set already
                     try
                     {
-                        if (!PropertyDataServices.GetPropertySetDefinitionsUsed(ent).Contains(oFoot))
+                        if (!PropertyDataServices.GetPropertySetDefinitionsUsed(ent).Contains(propSetDefId))
                         {
                             ent.UpgradeOpen();
-                            PropertyDataServices.AddPropertySet(ent, oFoot);
+                            PropertyDataServices.AddPropertySet(ent, propSetDefId);
                         }
-                        SetPropertyValue(oId, oFoot, propertyName, value);
+                        SetPropertyValue(oId, propSetDefId, propertyName, value);
                     }
                     catch (Exception)
                     {
                         ent.UpgradeOpen();
-                        PropertyDataServices.AddPropertySet(ent, oFoot);
-                        SetPropertyValue(oId, oFoot, propertyName, value);
+                        PropertyDataServices.AddPropertySet(ent, propSetDefId);
+                        SetPropertyValue(oId, propSetDefId, propertyName, value);
                     }
                 }
                 ST.Commit();
             }
         }
 
-        private static void SetPropertyValue(ObjectId oId, ObjectId propSetId, string propertyName, string value)
+        private static void SetPropertyValue(ObjectId oId, ObjectId propSetDefId, string propertyName, string value)
         {
             var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            Database Db = doc.Database;
             using (Transaction ST = doc.TransactionManager.StartTransaction())
             {
-                ObjectId propSet = PropertyDataServices.GetPropertySet(ST.GetObject(oId, OpenMode.ForRead, false, true), propSetId);
+                ObjectId propSet = PropertyDataServices.GetPropertySet(ST.GetObject(oId, OpenMode.ForRead, false, true), propSetDefId);
                 PropertySet pSet = ST.GetObject(propSet, OpenMode.ForWrite) as PropertySet;
                 int i = pSet.PropertyNameToId(propertyName);
                 pSet.SetAt(i, value);
