@@ -136,7 +136,6 @@ namespace RenleNix
             while (reader.Read())
             {
                 Autodesk.AutoCAD.ApplicationServices.Document AcDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-                Database AcDb = AcDoc.Database;
                 Editor AcEd = AcDoc.Editor;
                 int ColOrdinal = reader.GetOrdinal("FilePath");
                 int NameInd = reader.GetOrdinal("PointFormatName");
