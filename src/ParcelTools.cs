@@ -79,8 +79,8 @@ namespace RenleNix
                     if (selectedEntity == null || selectedEntity is ParcelSegment)
                         continue;
 
-                    dynamic atmsObject = acadApplication.ActiveDocument.ObjectIdToObject((long)selectedEntity.ObjectId.OldIdPtr);
-                    parcelSite.ParcelSegments.AddFromEntity(atmsObject, true);
+                    dynamic comObject = acadApplication.ActiveDocument.ObjectIdToObject((long)selectedEntity.ObjectId.OldIdPtr);
+                    parcelSite.ParcelSegments.AddFromEntity(comObject, true);
                 }
 
                 foreach (ObjectId rowAlignmentID in poPromptSelectionResult2.Value.GetObjectIds())
