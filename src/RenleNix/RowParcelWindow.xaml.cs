@@ -28,7 +28,7 @@ namespace RenleNix
         /// </summary>
         private void FillForm()
         {
-            dynamic cTools = new ComTools();
+            ComTools cTools = new ComTools();
 
             dynamic civilDoc = cTools.CivilDocument;
 
@@ -46,9 +46,9 @@ namespace RenleNix
             }
             SiteComboBox.SelectedIndex = 0;
 
-            foreach ( dynamic styles in civilDoc.ParcelStyles )
+            foreach ( dynamic style in civilDoc.ParcelStyles )
             {
-                ParcelStyleComboBox.Items.Add( styles.Name );
+                ParcelStyleComboBox.Items.Add( style.Name );
             }
             ParcelStyleComboBox.SelectedIndex = 0;
 
